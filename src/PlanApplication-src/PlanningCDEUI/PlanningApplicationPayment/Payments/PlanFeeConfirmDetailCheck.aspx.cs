@@ -1,0 +1,47 @@
+namespace Welririx.CDR.Planning
+{
+	using System;
+	using Welririx.Core;
+	using Welririx.Core.Business;
+	using Welririx.UI.Web;
+	using Welririx.UI.Web.Controls;
+
+	/// <summary>
+	/// planning fee payment check
+	/// </summary>
+	public abstract class PlanFeeConfirmReceiptCheck : System.Web.UI.UserControl
+	{
+		protected UI.Web.Controls.EditBox ebCheckBank;
+		protected UI.Web.Controls.EditBox ebCheckID;
+		protected UI.Web.Controls.EditBox ebCheckName;
+		protected UI.Web.Controls.EditBox ebCheckNumber;
+		protected UI.Web.Controls.EditBox ebComments;
+		protected UI.Web.Controls.EditBox ebPaymentAmt;
+		protected UI.Web.Controls.EditBox ebAmtConfirmed;
+		protected UI.Web.Controls.EditBox ebConfirmAmt;
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+		}
+
+		#region Web Form Designer generated code
+		protected override void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}
