@@ -5,7 +5,7 @@ using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.WebFormFunctions;
 
 using Welririx.Core;
-using Welririx.Core.ServerApplication;
+using static Welririx.Core.ServerApplication;
 
 using Welririx.User;
 using Welririx.User.Preferences;
