@@ -140,8 +140,10 @@ namespace Welririx.UI.Applets
 
 		public View CurrentView => m_Views.LastOrDefault();
 
+		/// <summary>Loads the data file, and the module's assemblies that lie beside the platform's.</summary>
 		public AppletHost(string dataFile)
 		{
+			foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "Welririx*.dll")) Assembly.LoadFrom(file);
 			Store.Load(dataFile);
 		}
 

@@ -53,6 +53,10 @@ namespace Welririx.Core.Server
 		{
 			Data = NewDataSet();
 			Data.ReadXml(path, XmlReadMode.IgnoreSchema);
+			foreach (DataTable table in Data.Tables)
+				foreach (DataRow row in table.Rows)
+					foreach (DataColumn column in table.Columns.Cast<DataColumn>().Where(c => row.IsNull(c)))
+						row[column] = column.DefaultValue;
 			s_Saved = null;
 		}
 
