@@ -250,7 +250,7 @@ namespace Welririx.UI.Applets
 			foreach (ControlBase control in view.Controls.Values.Where(c => c.Visible && !(c is GroupBox || c is NavigationBar)))
 			{
 				if (control is Grid grid) PrintGrid(grid.ID, grid.State);
-				else Print("  " + control.ID + (control is Button ? (control.Enabled ? " (button)" : " (button, disabled)") : " = " + Converter.CastToString(control is UserControlContainer c ? c.Content : control.Value)));
+				else Print("  " + control.ID + (control is Button ? (control.Enabled ? " (button)" : " (button, disabled)") : " = " + Converter.CastToString(control is UserControlContainer c ? c.Content : control.Value).Replace("\n", " / ")));
 			}
 		}
 
