@@ -338,6 +338,7 @@ namespace Welririx.CDR
 		protected override string Key => "PaymentKey";
 
 		public int PaymentKey { get; set; }
+		public int ApplicantKey { get; set; }
 		public ApplicationPaymentMethod PaymentMethod { get; set; }
 		public decimal PaymentAmount { get; set; }
 		public decimal AmountConfirmed { get; set; }

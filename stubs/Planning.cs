@@ -192,6 +192,7 @@ namespace Welririx.CDR.Planning
 			{
 				payment.PaymentKey = 0;
 				payment.Application = new Application { ApplicationKey = ApplicationKey };
+				payment.ApplicantKey = applicant.ApplicantKey;
 				payment.Contact = applicant.Contact;
 				payment.Status = "Awaiting";
 				payment.AmountConfirmed = 0m;

@@ -1,0 +1,84 @@
+using Xunit;
+
+namespace PlanFee.Tests
+{
+	public class PayTests : JobTest
+	{
+		private void AddPayment(string amount)
+		{
+			Host.Click("btnAddPayment");
+			if (amount != null) Host.Set("ebPaymentAmount", amount);
+			Host.Click("btnSave");
+		}
+
+		[Fact]
+		public void OnePaymentOfTheBalancePaysBothTickedFees()
+		{
+			Host.Open("PlanFeePayApplet", 2);
+			Host.Select("gFeePayGrid", 1, 2);
+			Assert.Equal(50m, Host.CurrentView.Controls["ebAmountOwed"].Value);
+			AddPayment(null);
+			Host.Click("btnPay");
+
+			Assert.Equal("Paid", Row("Fee", "ApplicationFeeKey", 2)["FeeStatus"]);
+			Assert.Equal("Paid", Row("Fee", "ApplicationFeeKey", 3)["FeeStatus"]);
+			var payment = Row("Payment", "PaymentKey", 4);
+			Assert.Equal(50m, payment["PaymentAmount"]);
+			Assert.Equal("Awaiting", payment["Status"]);
+			Assert.Equal("Carol Clerk", payment["TakenBy"]);
+			Assert.Equal(0m, Row("Application", "ApplicationKey", 2)["TotalOverpayments"]);
+		}
+
+		[Fact]
+		public void WhatIsPaidBeyondTheFeesBecomesCreditOnceConfirmed()
+		{
+			Host.Open("PlanFeePayApplet", 2);
+			Host.Select("gFeePayGrid", 2);
+			AddPayment("100");
+			Host.Click("btnPay");
+			Said("message: The payments are more than the amount owed; the rest is kept as an overpayment. Continue? [BtnOk BtnHelp BtnCancel]");
+			Host.Answer("BtnOk");
+
+			Assert.Equal("Paid", Row("Fee", "ApplicationFeeKey", 3)["FeeStatus"]);
+			Assert.Equal(90m, Row("Application", "ApplicationKey", 2)["TotalOverpayments"]);
+		}
+
+		[Fact]
+		public void AnEscrowPaymentAboveTheAvailableBalanceNeedsASupervisor()
+		{
+			Row("EscrowAccount", "AccountNumber", "ESC-1")["MinimumAccountBalanceValue"] = 260m;
+			Host.Open("PlanFeePayApplet", 2);
+			Host.Select("gApplicants", 2);
+			Host.Select("gFeePayGrid", 1, 2);
+			Host.Click("btnAddPayment");
+			Host.Select("gEscrowAccount", 1);
+			Host.Click("btnSave");
+			Host.Click("btnPay");
+			Assert.Equal("PlanFeeSupervisor.aspx", Host.CurrentView.Name);
+
+			Host.Set("ebUserName", "super");
+			Host.Set("ebPassword", "wrong");
+			Host.Click("btnApprove");
+			Said("validation ebPassword: Invalid Password");
+			Assert.Equal(300m, Row("EscrowAccount", "AccountNumber", "ESC-1")["AccountBalance"]);
+
+			Host.Set("ebPassword", "super1");
+			Host.Click("btnApprove");
+			Assert.Equal(250m, Row("EscrowAccount", "AccountNumber", "ESC-1")["AccountBalance"]);
+			Assert.Equal(3, Row("Payment", "PaymentKey", 4)["ContactKey"]);
+		}
+
+		[Fact]
+		public void TickedFeesWithNoPaymentAreNotPaid()
+		{
+			Row("Application", "ApplicationKey", 2)["TotalOverpayments"] = 0m;
+			Host.Open("PlanFeePayApplet", 2);
+			Host.Select("gFeePayGrid", 2);
+			Host.Click("btnPay");
+			Host.Answer("BtnOk");
+
+			Said("message: There are no payments entered");
+			Assert.Equal("Unpaid", Row("Fee", "ApplicationFeeKey", 3)["FeeStatus"]);
+		}
+	}
+}
