@@ -225,7 +225,8 @@ namespace Welririx.UI.Applets
 		public void Click(string id)
 		{
 			ControlBase control = Control<ControlBase>(id);
-			RoundTrip(null, control, control.Handlers.ContainsKey("OnPopup") ? "OnPopup" : "OnClick");
+			if (control is Button button && button.Predefined == Button.PredefinedButtons.bID_Close && !button.Handlers.ContainsKey("OnClick")) Close();
+			else RoundTrip(null, control, control.Handlers.ContainsKey("OnPopup") ? "OnPopup" : "OnClick");
 		}
 
 		public void Answer(string button)
@@ -247,10 +248,11 @@ namespace Welririx.UI.Applets
 		{
 			View view = CurrentView ?? throw new InvalidOperationException("No view is open");
 			Print("view: " + view.Name + " \"" + view.Title + "\"");
-			foreach (ControlBase control in view.Controls.Values.Where(c => c.Visible && !(c is GroupBox || c is NavigationBar)))
+			foreach (ControlBase control in view.Controls.Values.Where(c => c.Visible && !(c is GroupBox || c is Button)))
 			{
 				if (control is Grid grid) PrintGrid(grid.ID, grid.State);
-				else Print("  " + control.ID + (control is Button ? (control.Enabled ? " (button)" : " (button, disabled)") : " = " + Converter.CastToString(control is UserControlContainer c ? c.Content : control.Value).Replace("\n", " / ")));
+				else if (control is NavigationBar bar) Print("  buttons: " + string.Join(" ", bar.Items.Where(b => b.Visible).Select(b => b.ID + (b.Enabled ? "" : " (disabled)"))));
+				else Print("  " + control.ID + " = " + Converter.CastToString(control is UserControlContainer c ? c.Content : control.Value).Replace("\n", " / "));
 			}
 		}
 
@@ -274,8 +276,10 @@ namespace Welririx.UI.Applets
 			}
 		}
 
+		/// <summary>A control of the open view; a button only while a navigation bar of the view holds it.</summary>
 		private T Control<T>(string id) where T : ControlBase =>
-			CurrentView?.Find(id) as T ?? throw new InvalidOperationException("The open view has no " + typeof(T).Name + " " + id);
+			CurrentView?.Find(id) is T control && (!(control is Button button) || CurrentView.Controls.Values.OfType<NavigationBar>().Any(b => b.Items.Contains(button)))
+				? control : throw new InvalidOperationException("The open view has no " + typeof(T).Name + " " + id);
 
 		#region Round trips
 		/// <summary>One round trip: restore the applet's state, post, call the method the control names, show what follows.</summary>

@@ -306,7 +306,8 @@ namespace Welririx.CDR.Planning
 		public Result RefundFee(IFee fee, IFeeTransaction transaction, ISupervisorApproval approval)
 		{
 			DataRow row = FeeRow(fee.ApplicationFeeKey);
-			Fee.Pay(row, -fee.TotalAmount, (decimal) row["TotalPaidAtCost"] != 0 ? "TotalPaidAtCost" : "TotalPaidAmount");
+			string paid = (decimal) row["TotalPaidAtCost"] != 0 ? "TotalPaidAtCost" : "TotalPaidAmount";
+			row[paid] = (decimal) row[paid] - fee.TotalAmount;
 			((FeeTransaction) transaction).Journal("Refund", ApplicationKey, fee.TotalAmount, fee.ApplicationFeeKey, 0, approval.Supervisor.UserName);
 			return Reload();
 		}
