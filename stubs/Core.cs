@@ -72,7 +72,6 @@ namespace Welririx.Core
 			string text = CastToString(value).Trim();
 			if (type.IsEnum) return Enum.Parse(type, text, true);
 			if (type != typeof(string) && text.Length == 0) return Activator.CreateInstance(type);
-			if (type == typeof(bool) && (text == "1" || text == "0")) return text == "1";
 			return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 		}
 	}

@@ -304,17 +304,10 @@ namespace Welririx.CDR
 		}
 	}
 
-	public interface IFeePayment : IComponent
+	/// <summary>What a payment records of the card, check or escrow account it was made with.</summary>
+	public interface IPaymentDetails : IComponent
 	{
-		int PaymentKey { get; set; }
-		ApplicationPaymentMethod PaymentMethod { get; set; }
-		decimal PaymentAmount { get; set; }
-		decimal AmountConfirmed { get; set; }
-		DateTime PaymentDateTime { get; set; }
-		IApplication Application { get; }
-		IContact Contact { get; }
 		IEscrowAccount EscrowAccount { get; set; }
-		Employee TakenBy { get; set; }
 		string CardAuthorization { get; set; }
 		string CardBank { get; set; }
 		DateTime CardExpirationDate { get; set; }
@@ -328,6 +321,18 @@ namespace Welririx.CDR
 		Result LoadByKey();
 		void Clear();
 		void CopyFrom(object other);
+	}
+
+	public interface IFeePayment : IPaymentDetails
+	{
+		int PaymentKey { get; set; }
+		ApplicationPaymentMethod PaymentMethod { get; set; }
+		decimal PaymentAmount { get; set; }
+		decimal AmountConfirmed { get; set; }
+		DateTime PaymentDateTime { get; set; }
+		IApplication Application { get; }
+		IContact Contact { get; }
+		Employee TakenBy { get; set; }
 		Result GetFeesPaidByPaymentKey(out DataSet fees);
 		DataProvider GetProvider();
 	}
@@ -502,7 +507,7 @@ namespace Welririx.Billing
 		Result LoadByKey();
 	}
 
-	public interface IPayment : IComponent
+	public interface IPayment : Welririx.CDR.IPaymentDetails
 	{
 		int PaymentKey { get; set; }
 		string Method { get; set; }
@@ -510,19 +515,5 @@ namespace Welririx.Billing
 		DateTime ReceivedDateTime { get; set; }
 		Employee ReceivedBy { get; set; }
 		IAccount Account { get; }
-		IEscrowAccount EscrowAccount { get; set; }
-		string CardAuthorization { get; set; }
-		string CardBank { get; set; }
-		DateTime CardExpirationDate { get; set; }
-		string CardholderName { get; set; }
-		string CardNumber { get; set; }
-		string CardType { get; set; }
-		string CheckAccountholderName { get; set; }
-		string CheckIssuingBank { get; set; }
-		string CheckNumber { get; set; }
-		string CheckwriterID { get; set; }
-		Result LoadByKey();
-		void Clear();
-		void CopyFrom(object other);
 	}
 }
