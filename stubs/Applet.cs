@@ -150,7 +150,7 @@ namespace Welririx.UI.Web
 		public Result OpenMessageBox(string message, CmdShowMessageBox.MessageBoxType type, EventDelegate closed, CmdShowMessageBox.MessageBoxButton defaultButton) =>
 			Host.MessageBox(message, closed, CmdShowMessageBox.MessageBoxButton.BtnYes, CmdShowMessageBox.MessageBoxButton.BtnNo);
 
-		public void OpenErrorBox(Exception exc) => Host.Print("error: " + exc);
+		public void OpenErrorBox(Exception exc) => Host.Print("error: " + exc.Message);
 
 		public Result CallChildApplet(string applet, EventDelegate closed, params object[] args) => Host.Popup(applet, closed, args);
 
