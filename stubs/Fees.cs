@@ -409,8 +409,7 @@ namespace Welririx.CDR
 		{
 			foreach (DataRow paid in Store.Rows("FeePaid", r => (int) r["PaymentKey"] == PaymentKey))
 				Fee.Pay(Store.Find("Fee", "ApplicationFeeKey", paid["ApplicationFeeKey"]), -(decimal) paid["Amount"]);
-			DataRow application = Store.Find("Application", "ApplicationKey", Application.ApplicationKey);
-			application["TotalOverpayments"] = (decimal) application["TotalOverpayments"] - OverpaymentAmount;
+			Planning.PlanningApplication.AddOverpayments(Store.Find("Application", "ApplicationKey", Application.ApplicationKey), -OverpaymentAmount);
 		}
 	}
 

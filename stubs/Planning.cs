@@ -114,7 +114,7 @@ namespace Welririx.CDR.Planning
 
 		private Result Reload() => ((Application) Application).LoadByKey();
 
-		private void AddOverpayments(DataRow application, decimal amount) =>
+		internal static void AddOverpayments(DataRow application, decimal amount) =>
 			application["TotalOverpayments"] = (decimal) application["TotalOverpayments"] + amount;
 
 		#region Fees
