@@ -1,3 +1,5 @@
+using System.Linq;
+using Welririx.UI.Web.Controls;
 using Xunit;
 
 namespace PlanFee.Tests
@@ -66,6 +68,24 @@ namespace PlanFee.Tests
 			Host.Click("btnApprove");
 			Assert.Equal(250m, Row("EscrowAccount", "AccountNumber", "ESC-1")["AccountBalance"]);
 			Assert.Equal(3, Row("Payment", "PaymentKey", 4)["ContactKey"]);
+		}
+
+		[Fact]
+		public void TickingAnotherApplicantOffersThatApplicantsEscrowAccounts()
+		{
+			Row("Applicant", "ApplicantKey", 2)["ContactKey"] = 3;
+			Row("Applicant", "ApplicantKey", 3)["ContactKey"] = 2;
+			Host.Open("PlanFeePayApplet", 2);
+			Host.Select("gFeePayGrid", 2);
+			Host.Select("gApplicants", 2);
+			Host.Click("btnAddPayment");
+			Host.Set("ddbPaymentMethod", "Escrow");
+			Assert.Empty(((Grid) Host.CurrentView.Controls["gEscrowAccount"]).State.Rows);
+
+			Host.Click("btnClose");
+			Host.Select("gApplicants", 1);
+			Host.Click("btnAddPayment");
+			Assert.Equal("ESC-1", ((Grid) Host.CurrentView.Controls["gEscrowAccount"]).State.Rows.Single().Key);
 		}
 
 		[Fact]

@@ -1752,7 +1752,7 @@ namespace Welririx.CDR.Planning
 									else if (cel.Column.Bind.CompareTo(m_ApplicantKey) == 0)
 									{
 										int n_Applicant = int.Parse(cel.Value.ToString());
-										if ((int) GetStateValue(m_ContactKey) != n_Applicant)
+										if ((int) GetStateValue(m_ApplicantKey) != n_Applicant)
 										{
                                             SaveStateValue(m_ApplicantKey_old, GetStateValue(m_ApplicantKey));
                                             SaveStateValue(m_ApplicantKey, n_Applicant);
