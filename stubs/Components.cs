@@ -239,6 +239,12 @@ namespace Welririx.Resources
 		public decimal AvailableBalance => AccountBalance - MinimumAccountBalanceValue;
 
 		public Result LoadByID() => LoadByKey();
+
+		internal static void AddToBalance(string accountNumber, decimal amount)
+		{
+			DataRow account = Store.Find("EscrowAccount", "AccountNumber", accountNumber);
+			account["AccountBalance"] = (decimal) account["AccountBalance"] + amount;
+		}
 	}
 
 	public interface IEscrowAccountCollection : IEnumerable

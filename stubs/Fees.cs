@@ -404,9 +404,10 @@ namespace Welririx.CDR
 
 		public DataProvider GetProvider() => new DataProvider();
 
-		/// <summary>Takes what the payment paid off its fees, and the overpayment credit it made off the application.</summary>
+		/// <summary>Takes what the payment paid off its fees, and the overpayment credit it made off the application; gives an escrow payment back to its account.</summary>
 		internal void Undo()
 		{
+			if (PaymentMethod == ApplicationPaymentMethod.Escrow) Welririx.Resources.EscrowAccount.AddToBalance(EscrowAccount.AccountNumber, PaymentAmount);
 			foreach (DataRow paid in Store.Rows("FeePaid", r => (int) r["PaymentKey"] == PaymentKey))
 				Fee.Pay(Store.Find("Fee", "ApplicationFeeKey", paid["ApplicationFeeKey"]), -(decimal) paid["Amount"]);
 			Planning.PlanningApplication.AddOverpayments(Store.Find("Application", "ApplicationKey", Application.ApplicationKey), -OverpaymentAmount);

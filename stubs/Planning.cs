@@ -202,8 +202,9 @@ namespace Welririx.CDR.Planning
 				recorded.Add(payment);
 				if (payment.PaymentMethod == ApplicationPaymentMethod.Escrow)
 				{
-					DataRow account = Store.Find("EscrowAccount", "AccountNumber", payment.EscrowAccount.AccountNumber);
-					account["AccountBalance"] = (decimal) account["AccountBalance"] - payment.PaymentAmount;
+					EscrowAccount.AddToBalance(payment.EscrowAccount.AccountNumber, -payment.PaymentAmount);
+					payment.Status = "Paid";
+					payment.AmountConfirmed = payment.PaymentAmount;
 				}
 			}
 			foreach (IFee selected in fees.ToList())
@@ -330,6 +331,7 @@ namespace Welririx.CDR.Planning
 		public Result TransferOverPayments(IPlanningApplication to, IFeeTransaction transaction)
 		{
 			PlanningApplication target = (PlanningApplication) to;
+			if (target.ApplicationRow == null) return Result.Failed(2140981, "The application to transfer to is not found");
 			AddOverpayments(ApplicationRow, -transaction.Amount);
 			AddOverpayments(target.ApplicationRow, transaction.Amount);
 			((FeeTransaction) transaction).Journal("TransferOut", ApplicationKey, transaction.Amount);

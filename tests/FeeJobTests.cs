@@ -148,8 +148,10 @@ namespace PlanFee.Tests
 		}
 
 		[Fact]
-		public void AnUnknownApplicationNumberTransfersNothing()
+		public void NoApplicationOrAnUnknownOneTransfersNothing()
 		{
+			Transfer("5", "");
+			Assert.Equal(40m, Row("Application", "ApplicationKey", 2)["TotalOverpayments"]);
 			Transfer("15", "P-9999");
 
 			Assert.Equal(40m, Row("Application", "ApplicationKey", 2)["TotalOverpayments"]);

@@ -68,6 +68,14 @@ namespace PlanFee.Tests
 			Host.Click("btnApprove");
 			Assert.Equal(250m, Row("EscrowAccount", "AccountNumber", "ESC-1")["AccountBalance"]);
 			Assert.Equal(3, Row("Payment", "PaymentKey", 4)["ContactKey"]);
+
+			Host.Open("PlanFeeReverseApplet", 2);
+			Host.Select("gFeeReverseGrid", 2);
+			Host.Click("btnNext");
+			Host.Set("ebAdjReason", "Wrong account");
+			Host.Click("btnReverse");
+			Assert.Equal("Reversed", Row("Payment", "PaymentKey", 4)["Status"]);
+			Assert.Equal(300m, Row("EscrowAccount", "AccountNumber", "ESC-1")["AccountBalance"]);
 		}
 
 		[Fact]

@@ -47,12 +47,15 @@ namespace PlanFee.Tests
 		[Fact]
 		public void ConfirmingInFullPaysThePaymentAndTheReceiptListsItsFees()
 		{
+			Row("Payment", "PaymentKey", 2)["PaymentMethod"] = "Check";
+			Row("Payment", "PaymentKey", 2)["CheckIssuingBank"] = "First Bank";
 			ConfirmFirstPayment(null);
 
 			Assert.Equal("Paid", Row("Payment", "PaymentKey", 2)["Status"]);
 			Assert.Equal(60m, Row("Payment", "PaymentKey", 2)["AmountConfirmed"]);
 			Assert.Equal("PlanFeeConfirmReceipt.aspx", Host.CurrentView.Name);
 			Assert.Equal("Ann B. Smith\n", Host.CurrentView.Controls["lbCustomer"].Value);
+			Assert.Equal("First Bank", Host.CurrentView.Controls["ebCheckBank"].Value);
 			var row = Assert.Single(((Welririx.UI.Web.Controls.Grid) Host.CurrentView.Controls["gFeesPaid"]).State.Rows);
 			Assert.Equal(2, row.Key);
 		}
