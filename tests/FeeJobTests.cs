@@ -154,6 +154,8 @@ namespace PlanFee.Tests
 			Assert.Equal(40m, Row("Application", "ApplicationKey", 2)["TotalOverpayments"]);
 			Transfer("15", "P-9999");
 
+			Said("validation ebTransferTo: Invalid application number");
+			Assert.Equal("PlanFeeTransferOverpayment.aspx", Host.CurrentView.Name);
 			Assert.Equal(40m, Row("Application", "ApplicationKey", 2)["TotalOverpayments"]);
 			Assert.Null(Row("FeeTransaction", "Kind", "TransferOut"));
 		}

@@ -58,6 +58,10 @@ namespace PlanFee.Tests
 			Host.Click("btnPay");
 			Assert.Equal("PlanFeeSupervisor.aspx", Host.CurrentView.Name);
 
+			Host.Click("btnApprove");
+			Said("validation ebUserName: A supervisor user name is required");
+			Assert.Equal(300m, Row("EscrowAccount", "AccountNumber", "ESC-1")["AccountBalance"]);
+
 			Host.Set("ebUserName", "super");
 			Host.Set("ebPassword", "wrong");
 			Host.Click("btnApprove");

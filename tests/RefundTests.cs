@@ -45,6 +45,17 @@ namespace PlanFee.Tests
 		}
 
 		[Fact]
+		public void AFeeThatNeedsApprovalIsNotRefundedWithoutASupervisor()
+		{
+			OpenDetail(4);
+			Host.Click("btnNext");
+			Host.Click("btnRefund");
+
+			Said("validation ebUserName: A supervisor user name is required");
+			Assert.Equal("PlanFeeRefundSupervisor.aspx", Host.CurrentView.Name);
+		}
+
+		[Fact]
 		public void MoreThanWasPaidIsRefused()
 		{
 			OpenDetail(2);

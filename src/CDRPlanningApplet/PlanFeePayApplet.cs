@@ -1037,6 +1037,11 @@ namespace Welririx.CDR.Planning
 							}
 						}
 					}
+					else
+					{
+						base.SetValidationMessage("ebUserName", "A supervisor user name is required");
+						isSvsrOk = false;
+					}
 					if (results.IsSuccess)
 					{
 						if (isSvsrOk)

@@ -482,6 +482,11 @@ namespace Welririx.CDR.Planning
 							}
 						}
 					}
+					else if(NeedsApproval(_fee))
+					{
+						SetValidationMessage("ebUserName", "A supervisor user name is required");
+						bCheckValid = false;
+					}
 
 					if(rReturn.IsSuccess)
 					{

@@ -264,7 +264,6 @@ namespace Welririx.CDR.Planning
 				
 				//Traverse to the previous step or page
 				SetViewPage(sPageUrl);
-				AddCurrentPage(sCurrentPage);	
 			}
 		}
 

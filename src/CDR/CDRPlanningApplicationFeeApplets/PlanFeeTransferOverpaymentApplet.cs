@@ -183,8 +183,12 @@ namespace Welririx.CDR.Planning
 						{
 							result = Plan.TransferOverPayments(PlanTo, reverseTrans);
 						}
+						else if (result.Code == Result.NoDataFound.Code)
+						{
+							SetValidationMessage("ebTransferTo", "Invalid application number");
+						}
 
-						if (result.IsSuccess)
+						if ( (result.IsSuccess) && (result.Code != Result.NoDataFound.Code))
 						{			
 							CloseView(true);
 						}

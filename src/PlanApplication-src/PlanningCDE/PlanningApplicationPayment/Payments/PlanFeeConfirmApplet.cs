@@ -241,7 +241,6 @@ namespace Welririx.CDR.Planning
 			{
 				sPageUrl = PagePath + "/" + sPageName;
 				SetViewPage(sPageUrl);
-				AddCurrentPage (sPageName);
 			}
 
 		}
