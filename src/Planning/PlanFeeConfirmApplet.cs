@@ -412,7 +412,7 @@ namespace Welririx.CDR.Planning
 				GridState gFeeState = (GridState) GetControlValue(strID);
 				if (dsFeePaymentData.Tables.Count > 0)
 				{
-					DataTablePager dtRes = (DataTablePager) dsFeePaymentData.Tables[0];
+					DataTablePager dtRes = dsFeePaymentData.Tables[0];
 					if (gFeeState != null)
 					{
 						gFeeState.AddData(dtRes);

@@ -56,7 +56,7 @@ namespace Welririx.CDR.Planning
 		{
 			get
 			{
-				return ((Context)VContext).InstanceId + "_SOURCE";
+				return VContext.InstanceId + "_SOURCE";
 			}
 		}
 		#endregion
@@ -393,7 +393,6 @@ namespace Welririx.CDR.Planning
 
 				IPlanningApplication plan = (IPlanningApplication)CompList.GetByID(m_Plan);
 				IFee fee = (IFee)CompList.GetByID(m_Fee);
-				string feeGrp = (string)GetControlValue("ebFeeGroup");
 				string feeCode = (string)GetControlValue("ebFeeCode");
 
 				if (plan != null && fee != null && !isCommentsTooLong)
@@ -563,8 +562,7 @@ namespace Welririx.CDR.Planning
 
 				if (gs != null)
 				{
-					string key = "";
-					key = gs.SelectedKey.ToString();
+					string key = gs.SelectedKey.ToString();
 
 					if (key != null)
 					{

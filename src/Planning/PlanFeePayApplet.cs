@@ -491,10 +491,9 @@ namespace Welririx.CDR.Planning
 						foreach (DictionaryEntry item in CompList)
 						{
 							IFeePayment objFeePayment = (IFeePayment) ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, this.CurrentUser);
-							DictionaryEntry de = (DictionaryEntry) item;
 							if (objFeePayment != null)
 							{
-								objFeePayment = (IFeePayment) de.Value;
+								objFeePayment = (IFeePayment) item.Value;
 								if (objFeePayment != null && objFeePayment.PaymentMethod == ApplicationPaymentMethod.PPaymentEscrow)
 								{
 									this.OpenMessageBox("Applicant has changed.All escrow payment related to previous applicant will be delete", CmdShowMessageBox.MessageBoxType.YesNo, new Welririx.UI.Web.Events.EventDelegate(this.OnApplicantChangeClosed), CmdShowMessageBox.MessageBoxButton.BtnNo);
@@ -508,10 +507,9 @@ namespace Welririx.CDR.Planning
 						foreach (DictionaryEntry item in CompList)
 						{
 							IPayment objPayment = (IPayment) ServerApplication.NewComponent("Welririx.Billing.Payment", null, this.CurrentUser);
-							DictionaryEntry de = (DictionaryEntry) item;
 							if (objPayment != null)
 							{
-								objPayment = (IPayment) de.Value;
+								objPayment = (IPayment) item.Value;
 								if (objPayment != null && objPayment.Method.ToUpper() == "ESCROW")
 								{
 									this.OpenMessageBox("Applicant has changed.All escrow payment related to previous applicant will be delete", CmdShowMessageBox.MessageBoxType.YesNo, new Welririx.UI.Web.Events.EventDelegate(this.OnApplicantChangeClosed), CmdShowMessageBox.MessageBoxButton.BtnNo);
@@ -814,10 +812,9 @@ namespace Welririx.CDR.Planning
 									foreach (DictionaryEntry item in CompList)
 									{
 										IFeePayment f = (IFeePayment) ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, this.CurrentUser);
-										DictionaryEntry de = (DictionaryEntry) item;
 										if (f != null)
 										{
-											f = (IFeePayment) de.Value;
+											f = (IFeePayment) item.Value;
 											if (f != null && f.EscrowAccount.AccountNumber == (string) GetStateValue(m_EscrowAccountID))
 											{
 												base.OpenMessageBox("Escrow account already used for payment.");
@@ -912,10 +909,9 @@ namespace Welririx.CDR.Planning
 									foreach (DictionaryEntry item in CompList)
 									{
 										IPayment f = (IPayment) ServerApplication.NewComponent("Welririx.Billing.Payment", null, this.CurrentUser);
-										DictionaryEntry de = (DictionaryEntry) item;
 										if (f != null)
 										{
-											f = (IPayment) de.Value;
+											f = (IPayment) item.Value;
 											if (f != null && f.EscrowAccount.AccountNumber == (string) GetStateValue(m_EscrowAccountID))
 											{
 												base.OpenMessageBox("Escrow account already used for payment.");
@@ -1355,7 +1351,7 @@ namespace Welririx.CDR.Planning
 						results = objPlanningApplication.LoadByKey();
 						if (results.IsSuccess)
 						{
-							if (results.IsSuccess && results.IsSuccess)
+							if (results.IsSuccess)
 							{
 								results += SaveRegularPayments();
 							}
@@ -1377,8 +1373,6 @@ namespace Welririx.CDR.Planning
 
 							if (results.IsSuccess)
 							{
-								int nAppKey = objPlanningApplication.PlanningApplicationKey;								
-								
 								base.CompList.Clear();
 
 								return this.CloseView(true, "Save");
@@ -1627,13 +1621,12 @@ namespace Welririx.CDR.Planning
 				objEscrowAccountCollection.Clear ();
 				foreach (DictionaryEntry item in CompList)
 				{
-					DictionaryEntry de = (DictionaryEntry) item;
 					if (base.CurrentUser.HasPurchasedServerLicense("CDR Billing") == true)
 					{
 						IPayment objFeeBillingPayment = ServerApplication.NewComponent<IPayment>(this.CurrentUser);
 						if (objFeeBillingPayment != null)
 						{
-							objFeeBillingPayment = (Welririx.Billing.IPayment)de.Value;
+							objFeeBillingPayment = (Welririx.Billing.IPayment)item.Value;
 							if (objFeeBillingPayment != null && (objFeeBillingPayment.Method.ToUpper() == "ESCROW"))
 							{
 								IEscrowAccount tempEscrowAccount = (IEscrowAccount) ServerApplication.NewComponent("Welririx.Resources.EscrowAccount", null, this.CurrentUser);
@@ -1655,7 +1648,7 @@ namespace Welririx.CDR.Planning
 						IFeePayment objFeePayment = (IFeePayment) ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, this.CurrentUser);
 						if (objFeePayment != null)
 						{
-							objFeePayment = (IFeePayment)de.Value;
+							objFeePayment = (IFeePayment)item.Value;
 							if (objFeePayment != null && objFeePayment.PaymentMethod == ApplicationPaymentMethod.PPaymentEscrow)
 							{
 								IEscrowAccount tempEscrowAccount = (IEscrowAccount) ServerApplication.NewComponent("Welririx.Resources.EscrowAccount", null, this.CurrentUser);
@@ -1707,10 +1700,9 @@ namespace Welririx.CDR.Planning
 				foreach (DictionaryEntry item in CompList)
 				{
 					IFeePayment objFeePayment = (IFeePayment) ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, this.CurrentUser);
-					DictionaryEntry de = (DictionaryEntry) item;
 					if (objFeePayment != null)
 					{
-						objFeePayment = (IFeePayment)de.Value;
+						objFeePayment = (IFeePayment)item.Value;
 						if (objFeePayment != null && objFeePayment.PaymentMethod == ApplicationPaymentMethod.PPaymentEscrow)
 						{
 							TotalPaymentInCach += objFeePayment.PaymentAmount;
@@ -1795,10 +1787,9 @@ namespace Welririx.CDR.Planning
 					foreach (DictionaryEntry item in m_AllPaymentList)
 					{
 						IFeePayment objFeePayment = (IFeePayment) ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, this.CurrentUser);
-						DictionaryEntry de = (DictionaryEntry) item;
 						if (objFeePayment != null)
 						{
-							objFeePayment = (IFeePayment)de.Value;
+							objFeePayment = (IFeePayment)item.Value;
 							if (objFeePayment != null && objFeePayment.PaymentMethod == ApplicationPaymentMethod.PPaymentEscrow)
 							{
 								n_NumberOfEscrowAccounts +=1;
@@ -1815,10 +1806,9 @@ namespace Welririx.CDR.Planning
 							foreach (DictionaryEntry item in m_AllPaymentList)
 							{
 								IFeePayment objFeePayment = (IFeePayment) ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, this.CurrentUser);
-								DictionaryEntry de = (DictionaryEntry) item;
 								if (objFeePayment != null)
 								{
-									objFeePayment = (IFeePayment)de.Value;
+									objFeePayment = (IFeePayment)item.Value;
 									if (objFeePayment != null && objFeePayment.PaymentMethod == ApplicationPaymentMethod.PPaymentEscrow)
 									{
 										m_AllPaymentList.Remove(objFeePayment, objFeePayment.PaymentKey.ToString());
@@ -1838,10 +1828,9 @@ namespace Welririx.CDR.Planning
 					foreach (DictionaryEntry item in m_AllPaymentList)
 					{
 						IPayment objFeeBillingPayment = (IPayment) ServerApplication.NewComponent("Welririx.Billing.Payment", null, this.CurrentUser);
-						DictionaryEntry de = (DictionaryEntry) item;
 						if (objFeeBillingPayment != null)
 						{
-							objFeeBillingPayment = (IPayment)de.Value;
+							objFeeBillingPayment = (IPayment)item.Value;
 							if (objFeeBillingPayment != null && objFeeBillingPayment.Method.ToUpper() == "ESCROW")
 							{
 								n_NumberOfEscrowAccounts +=1;
@@ -1858,10 +1847,9 @@ namespace Welririx.CDR.Planning
 							foreach (DictionaryEntry item in m_AllPaymentList)
 							{
 								IPayment objFeePayment = (IPayment) ServerApplication.NewComponent("Welririx.Billing.Payment", null, this.CurrentUser);
-								DictionaryEntry de = (DictionaryEntry) item;
 								if (objFeePayment != null)
 								{
-									objFeePayment = (IPayment)de.Value;
+									objFeePayment = (IPayment)item.Value;
 									if (objFeePayment != null && objFeePayment.Method.ToUpper() == "ESCROW")
 									{
 										m_AllPaymentList.Remove(objFeePayment, objFeePayment.PaymentKey.ToString());
@@ -2143,7 +2131,6 @@ namespace Welririx.CDR.Planning
 						}
 						else if ( grdCell.Column.Bind.CompareTo("Fee.FeeStatus") == 0 )
 						{
-							sStatus="";
 							sStatus = grdCell.Value.ToString();
 							if (sStatus[0] == 'U')
 							{
@@ -2160,7 +2147,6 @@ namespace Welririx.CDR.Planning
 						}
 						else if ( grdCell.Column.Bind.CompareTo("Fee.FeeType") == 0 )
 						{
-							grdCell.Value.ToString();
 							objFee.FeeType = int.Parse(grdCell.Value.ToString());
 						}
 					}
@@ -2228,10 +2214,9 @@ namespace Welririx.CDR.Planning
 				foreach (DictionaryEntry item in m_AllSrcBudgetFeesList)
 				{
 					IFee objFee = (IFee) ServerApplication.NewComponent("Welririx.CDR.Fee", null, this.CurrentUser);
-					DictionaryEntry de = (DictionaryEntry) item;
 					if (objFee != null)
 					{
-						objFee = (IFee) de.Value;
+						objFee = (IFee) item.Value;
 						if (objFee != null && objFee.SourceBudgetNumber.Code.Length > 0)
 						{
 							if (m_SrcBgtNoHashTable.ContainsKey(objFee.SourceBudgetNumber) == false)
@@ -2330,10 +2315,9 @@ namespace Welririx.CDR.Planning
 				foreach (DictionaryEntry item in CompList)
 				{
 					IFeePayment objFeePayment = (IFeePayment) ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, this.CurrentUser);
-					DictionaryEntry de = (DictionaryEntry) item;
 					if (objFeePayment != null)
 					{
-						objFeePayment = (IFeePayment) de.Value;
+						objFeePayment = (IFeePayment) item.Value;
 						if (objFeePayment != null)
 						{
 							string strDescInfo = "";
@@ -2398,10 +2382,9 @@ namespace Welririx.CDR.Planning
 				foreach (DictionaryEntry item in CompList)
 				{
 					IPayment objPayment = (IPayment) ServerApplication.NewComponent("Welririx.Billing.Payment", null, this.CurrentUser);
-					DictionaryEntry de = (DictionaryEntry) item;
 					if (objPayment != null)
 					{
-						objPayment = (IPayment) de.Value;
+						objPayment = (IPayment) item.Value;
 						if (objPayment != null)
 						{
 							string strDescInfo = "";
@@ -2488,10 +2471,9 @@ namespace Welririx.CDR.Planning
 					foreach (DictionaryEntry item in CompList)
 					{
 						IFeePayment tempFeePayment = (IFeePayment) ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, this.CurrentUser);
-						DictionaryEntry de = (DictionaryEntry) item;
 						if (tempFeePayment != null)
 						{
-							tempFeePayment = (IFeePayment) de.Value;
+							tempFeePayment = (IFeePayment) item.Value;
 							if (tempFeePayment != null && tempFeePayment.PaymentKey == nPaymentKey)
 							{
 								objFeePaymentCtl.CopyFrom(tempFeePayment);
@@ -2510,10 +2492,9 @@ namespace Welririx.CDR.Planning
 					foreach (DictionaryEntry item in CompList)
 					{
 						IPayment tempFeePayment = (IPayment) ServerApplication.NewComponent("Welririx.Billing.Payment", null, this.CurrentUser);
-						DictionaryEntry de = (DictionaryEntry) item;
 						if (tempFeePayment != null)
 						{
-							tempFeePayment = (IPayment) de.Value;
+							tempFeePayment = (IPayment) item.Value;
 							if (tempFeePayment != null && tempFeePayment.PaymentKey == nPaymentKey)
 							{
 								objPaymentCtl.CopyFrom(tempFeePayment);
@@ -2534,10 +2515,9 @@ namespace Welririx.CDR.Planning
 					foreach (DictionaryEntry item in m_AllPaymentList)
 					{
 						IFeePayment objFeePayment = (IFeePayment) ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, this.CurrentUser);
-						DictionaryEntry de = (DictionaryEntry) item;
 						if (objFeePayment != null)
 						{
-							objFeePayment = (IFeePayment)de.Value;
+							objFeePayment = (IFeePayment)item.Value;
 							if (objFeePayment != null && objFeePayment.PaymentKey == nPaymentKey)
 							{
 								m_AllPaymentList.Remove(objFeePayment, objFeePayment.PaymentKey.ToString());
@@ -2553,10 +2533,9 @@ namespace Welririx.CDR.Planning
 					foreach (DictionaryEntry item in m_AllPaymentList)
 					{
 						IPayment objFeeBillingPayment = (IPayment) ServerApplication.NewComponent("Welririx.Billing.Payment", null, this.CurrentUser);
-						DictionaryEntry de = (DictionaryEntry) item;
 						if (objFeeBillingPayment != null)
 						{
-							objFeeBillingPayment = (IPayment)de.Value;
+							objFeeBillingPayment = (IPayment)item.Value;
 							if (objFeeBillingPayment != null && objFeeBillingPayment.PaymentKey == nPaymentKey)
 							{
 								m_AllPaymentList.Remove(objFeeBillingPayment, objFeeBillingPayment.PaymentKey.ToString());
@@ -2580,11 +2559,10 @@ namespace Welririx.CDR.Planning
 				{
 					foreach (DictionaryEntry item in m_AllPaymentList)
 					{
-						DictionaryEntry de = (DictionaryEntry) item;
-						if (de.Value != null)
+						if (item.Value != null)
 						{
 							IFeePayment tempFeePayment = (IFeePayment) ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, this.CurrentUser);
-							tempFeePayment = (IFeePayment) de.Value;
+							tempFeePayment = (IFeePayment) item.Value;
 							if (tempFeePayment != null && tempFeePayment.PaymentKey == nPaymentKey)
 							{
 								m_AllPaymentList.Remove(tempFeePayment, tempFeePayment.PaymentKey.ToString());
@@ -2603,11 +2581,10 @@ namespace Welririx.CDR.Planning
 				{
 					foreach (DictionaryEntry item in m_AllPaymentList)
 					{
-						DictionaryEntry de = (DictionaryEntry) item;
-						if (de.Value != null)
+						if (item.Value != null)
 						{
 							IPayment tempFeePayment = (IPayment) ServerApplication.NewComponent("Welririx.Billing.Payment", null, this.CurrentUser);
-							tempFeePayment = (IPayment) de.Value;
+							tempFeePayment = (IPayment) item.Value;
 							if (tempFeePayment != null && tempFeePayment.PaymentKey == nPaymentKey)
 							{
 								m_AllPaymentList.Remove(tempFeePayment, tempFeePayment.PaymentKey.ToString());
@@ -2630,11 +2607,10 @@ namespace Welririx.CDR.Planning
 				{
 					foreach (DictionaryEntry item in m_AllPaymentList)
 					{
-						DictionaryEntry de = (DictionaryEntry) item;
-						if (de.Value != null)
+						if (item.Value != null)
 						{
 							IFeePayment FeePaymentCtl = (IFeePayment) ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, this.CurrentUser);
-							FeePaymentCtl = (IFeePayment) de.Value;
+							FeePaymentCtl = (IFeePayment) item.Value;
 							if (FeePaymentCtl != null)
 							{
 								dmTotalAmount = dmTotalAmount + FeePaymentCtl.PaymentAmount;
@@ -2646,11 +2622,10 @@ namespace Welririx.CDR.Planning
 				{
 					foreach (DictionaryEntry item in m_AllPaymentList)
 					{
-						DictionaryEntry de = (DictionaryEntry) item;
-						if (de.Value != null)
+						if (item.Value != null)
 						{
 							IPayment FeePaymentCtl = (IPayment) ServerApplication.NewComponent("Welririx.Billing.Payment", null, this.CurrentUser);
-							FeePaymentCtl = (IPayment) de.Value;
+							FeePaymentCtl = (IPayment) item.Value;
 							if (FeePaymentCtl != null)
 							{
 								dmTotalAmount = dmTotalAmount + FeePaymentCtl.Amount;
@@ -2682,7 +2657,7 @@ namespace Welririx.CDR.Planning
 				tempApplication.LoadByKey();
 				if (base.CurrentUser.HasPurchasedServerLicense("CDR Billing") == true && m_AllSelectedFeesList != null)
 				{
-					var allSelectedFees = m_AllSelectedFeesList.ToList().OfType<IFee>();;
+					var allSelectedFees = m_AllSelectedFeesList.ToList().OfType<IFee>();
 					if (allSelectedFees.Count() > 0)
 					{
 						if (allSelectedFees.Select(x => x.AccountKey).Distinct().Count() == 1)			
@@ -2785,7 +2760,6 @@ namespace Welririx.CDR.Planning
 									}
 									else if ( grdCell.Column.Bind.CompareTo("Fee.FeeStatus") == 0 )
 									{
-										strStatus="";
 										strStatus = grdCell.Value.ToString();
 										if (strStatus[0] == 'U')
 										{
@@ -2802,7 +2776,6 @@ namespace Welririx.CDR.Planning
 									}
 									else if ( grdCell.Column.Bind.CompareTo("Fee.FeeType") == 0 )
 									{
-										grdCell.Value.ToString();
 										objFee.FeeType = int.Parse(grdCell.Value.ToString());
 									}
 								}

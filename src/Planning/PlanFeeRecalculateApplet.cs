@@ -121,7 +121,7 @@ namespace Welririx.CDR.Planning
 				{
 					r = this.GetSelectedFees(SelectedFeesList);
 					
-					if ( r.IsSuccess && (r.Code != Result.NoDataFound.Code) && r.IsSuccess )
+					if ( r.IsSuccess && (r.Code != Result.NoDataFound.Code) )
 					{
 						r = c.RecalculateFees(SelectedFeesList);
 					

@@ -472,7 +472,7 @@ namespace Welririx.CDR.Planning
                     }
                 }
 
-                this.SaveStateValue(m_ActOverpayment, (object) transaction.Amount.ToString());
+                this.SaveStateValue(m_ActOverpayment, transaction.Amount.ToString());
                 // Check the Enable Refund Overpayments Requires Supervisor Approval configuration
                 CDRConfig config = (CDRConfig)Welririx.Core.ServerApplication.ConfigContext.GetConfig("CDR");
 

@@ -207,7 +207,7 @@ namespace Welririx.CDR.Planning
 		{
 			Result result = Result.Success;				
 			object[] args = new object[1];
-			args[0] = (bool) true;
+			args[0] = true;
 
 			//Save value of SOURCE for callback.
 			VContext.Session[SessionPopupSource] = VContext.SourceID;
@@ -241,7 +241,7 @@ namespace Welririx.CDR.Planning
 						{
 							foreach (GridState.GridCell cell in row.Cells)  
 							{
-								if (((System.Web.UI.Control)cell.Column).ID != null && 
+								if (cell.Column.ID != null && 
 									cell.Column.Bind.CompareTo("PlanningApplication.PlanningApplicationKey") == 0)
 								{	
 									int PlanAppKey = int.Parse(cell.Value.ToString());

@@ -203,7 +203,7 @@ namespace Welririx.CDR.Planning
 						{
 							foreach (GridState.GridCell cell in row.Cells)  
 							{
-								if (((System.Web.UI.Control)cell.Column).ID != null && 
+								if (cell.Column.ID != null && 
 									cell.Column.Bind.CompareTo("FeePayment.PaymentKey") == 0)
 								{		
 									nPaymentKey = int.Parse(cell.Value.ToString());
