@@ -276,8 +276,8 @@ namespace Welririx.CDR.Planning
 						if (p.Tables != null && p.Tables.Count > 0 && 
 							p.Tables[0].Rows.Count == 1 && !string.IsNullOrEmpty(p.Tables[0].Rows[0]["APPLANFEETYPEKEY"].ToString()))
 						{
-							int attempttype = int.Parse(p.Tables[0].Rows[0]["APPLANFEETYPEKEY"].ToString());								
-							result += LoadFeeTypeInfo( attempttype );
+							int feeTypeKey = int.Parse(p.Tables[0].Rows[0]["APPLANFEETYPEKEY"].ToString());								
+							result += LoadFeeTypeInfo( feeTypeKey );
 						}
 					}
 					else if (result.IsSuccess)

@@ -483,12 +483,12 @@ namespace Welririx.CDR.Planning
 
 			if (results.IsNoDataFound == false && (int) GetStateValue(m_ApplicantKey) != (int) GetStateValue(m_ApplicantKey_old))
 			{
-				ComponentList CompList = (ComponentList) GetStateValue(m_AllPayments);
-				if (CompList != null && CompList.Count > 0)
+				ComponentList paymentList = (ComponentList) GetStateValue(m_AllPayments);
+				if (paymentList != null && paymentList.Count > 0)
 				{
 					if (base.CurrentUser.HasPurchasedServerLicense("CDR Billing") == false)
 					{
-						foreach (DictionaryEntry item in CompList)
+						foreach (DictionaryEntry item in paymentList)
 						{
 							IFeePayment objFeePayment = (IFeePayment) ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, this.CurrentUser);
 							if (objFeePayment != null)
@@ -504,7 +504,7 @@ namespace Welririx.CDR.Planning
 					}
 					else
 					{
-						foreach (DictionaryEntry item in CompList)
+						foreach (DictionaryEntry item in paymentList)
 						{
 							IPayment objPayment = (IPayment) ServerApplication.NewComponent("Welririx.Billing.Payment", null, this.CurrentUser);
 							if (objPayment != null)
@@ -568,7 +568,7 @@ namespace Welririx.CDR.Planning
 					int nApplicantKey = (int) GetStateValue(m_ApplicantKey);
 
 					DBOperativeCollection objEscrowAccountCol = new DBOperativeCollection();
-					DBOperativeCollection objEscrowAccountCol2 = new DBOperativeCollection();
+					DBOperativeCollection objEscrowAccountConditions = new DBOperativeCollection();
 					if (nApplicantKey != 1) 
 					{
 						IApplicant objApplicant = ServerApplication.NewComponent("Welririx.CDR.Planning.Applicant", null, this.CurrentUser) as IApplicant;
@@ -579,7 +579,7 @@ namespace Welririx.CDR.Planning
 							if (results.IsSuccess) 
 							{
 								objEscrowAccountCol.Add(new IDOperativeByCommonID("Resources","EscrowAccount"));
-								objEscrowAccountCol2.Add(new IDOperativeByCommonID("Resources","EscrowAccount.AccountHolder", ComparisonOperator.Equal, objApplicant.Contact.ContactKey));
+								objEscrowAccountConditions.Add(new IDOperativeByCommonID("Resources","EscrowAccount.AccountHolder", ComparisonOperator.Equal, objApplicant.Contact.ContactKey));
 							}
 						}
 					}
@@ -602,7 +602,7 @@ namespace Welririx.CDR.Planning
 									IEscrowAccountCollection objEscrowAccountCollection= (IEscrowAccountCollection) base.CompList.GetByID(m_EscrowAccountCollection);
 									if (objEscrowAccountCollection != null)
 									{
-										results = objEscrowAccountCollection.Load(objEscrowAccountCol, objEscrowAccountCol2);
+										results = objEscrowAccountCollection.Load(objEscrowAccountCol, objEscrowAccountConditions);
 										if (results.IsSuccess && objEscrowAccountCollection.Count > 0)
 										{
 											// found an escrow account
@@ -642,7 +642,7 @@ namespace Welririx.CDR.Planning
 									IEscrowAccountCollection objEscrowAccountCollection= (IEscrowAccountCollection) base.CompList.GetByID(m_EscrowAccountCollection);
 									if (objEscrowAccountCollection != null)
 									{
-										results = objEscrowAccountCollection.Load(objEscrowAccountCol, objEscrowAccountCol2);
+										results = objEscrowAccountCollection.Load(objEscrowAccountCol, objEscrowAccountConditions);
 										if (results.IsSuccess && objEscrowAccountCollection.Count > 0)
 										{
 											// found an escrow account
@@ -806,10 +806,10 @@ namespace Welririx.CDR.Planning
 									base.OpenMessageBox("Payment is over the escrow current balance.");
 									return results;
 								}
-								ComponentList CompList = (ComponentList) GetStateValue(m_AllPayments);
-								if (GetStateValue(m_Action).ToString() != "EditPayment" && CompList !=null && CompList.Count > 0)
+								ComponentList paymentList = (ComponentList) GetStateValue(m_AllPayments);
+								if (GetStateValue(m_Action).ToString() != "EditPayment" && paymentList !=null && paymentList.Count > 0)
 								{
-									foreach (DictionaryEntry item in CompList)
+									foreach (DictionaryEntry item in paymentList)
 									{
 										IFeePayment f = (IFeePayment) ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, this.CurrentUser);
 										if (f != null)
@@ -903,10 +903,10 @@ namespace Welririx.CDR.Planning
 									base.OpenMessageBox("Payment is over the escrow current balance.");
 									return results;
 								}
-								ComponentList CompList = (ComponentList) GetStateValue(m_AllPayments);
-								if (GetStateValue(m_Action).ToString() != "EditPayment" && CompList !=null && CompList.Count > 0)
+								ComponentList paymentList = (ComponentList) GetStateValue(m_AllPayments);
+								if (GetStateValue(m_Action).ToString() != "EditPayment" && paymentList !=null && paymentList.Count > 0)
 								{
-									foreach (DictionaryEntry item in CompList)
+									foreach (DictionaryEntry item in paymentList)
 									{
 										IPayment f = (IPayment) ServerApplication.NewComponent("Welririx.Billing.Payment", null, this.CurrentUser);
 										if (f != null)
@@ -1404,7 +1404,7 @@ namespace Welririx.CDR.Planning
 		{
 			Result results = Result.Success;
 
-			decimal zero = 0.0M;
+			decimal dmOverpaymentBalance = 0.0M;
 			bool isredeemOK = true;
 			bool bGetOverCheckBox = (bool) GetStateValue(m_DiscountCheck);
 
@@ -1416,12 +1416,12 @@ namespace Welririx.CDR.Planning
 			{
 				if (objPlanningApplication != null && objPlanningApplication.Application.ApplicationKey > 1)
 				{
-					objPlanningApplication.Application.GetOverpaymentBalance(ref zero, CDRProductFamily.PLAN);
+					objPlanningApplication.Application.GetOverpaymentBalance(ref dmOverpaymentBalance, CDRProductFamily.PLAN);
 				}
 				
 				objApplicant.ApplicantKey = (int) GetStateValue(m_ApplicantKey);
 
-				if (m_AllPaymentList.Count > 0 || zero != 0.0M || bGetOverCheckBox)
+				if (m_AllPaymentList.Count > 0 || dmOverpaymentBalance != 0.0M || bGetOverCheckBox)
 				{
 					if (m_AllSelectedFeesList.Count > 0)
 					{		 
@@ -1466,7 +1466,7 @@ namespace Welririx.CDR.Planning
 		public Result ConfirmPayment()
 		{
 			Result results = Result.Success ;
-			decimal zero = 0.0M;
+			decimal dmBalanceAmt = 0.0M;
 
 			// Create Payment and apply it to the selected regular fees and/or at-cost fees
 			IPlanningApplication objPlanningApplication = (IPlanningApplication) base.CompList.GetByID(m_APPLAN);
@@ -1483,8 +1483,8 @@ namespace Welririx.CDR.Planning
 					{
 						if (CheckEscrowOverpayment() == false)
 						{
-							zero = (decimal) GetStateValue(m_BalanceAmt);
-							if (((zero == 0.0M && m_TotalSelectedFees != 0.0M)||(m_TotalSelectedAtCostFees != 0.0M && objPlanningApplication.Application.TotalDeposits > 0.0M)))
+							dmBalanceAmt = (decimal) GetStateValue(m_BalanceAmt);
+							if (((dmBalanceAmt == 0.0M && m_TotalSelectedFees != 0.0M)||(m_TotalSelectedAtCostFees != 0.0M && objPlanningApplication.Application.TotalDeposits > 0.0M)))
 							{
 								if (CheckEscrowPaymentApproval() == false)
 								{
@@ -1506,11 +1506,11 @@ namespace Welririx.CDR.Planning
 			
 								if (ServerApplication.Strings != null)
 								{
-									if (zero < 0.0M)
+									if (dmBalanceAmt < 0.0M)
 									{
 										results = ServerApplication.Strings.LoadLocalString(ref sMessage, this, "PayConfirmOver");
 									}	
-									else if (zero > 0.005M)
+									else if (dmBalanceAmt > 0.005M)
 									{
 										results = ServerApplication.Strings.LoadLocalString(ref sMessage, this, "PayConfirmUnder");	
 									}
@@ -1614,12 +1614,12 @@ namespace Welririx.CDR.Planning
 			Result results = Result.Success;
 			bool result = false;
 
-			ComponentList CompList = (ComponentList) GetStateValue(m_AllPayments);
+			ComponentList paymentList = (ComponentList) GetStateValue(m_AllPayments);
 			IEscrowAccountCollection objEscrowAccountCollection = (IEscrowAccountCollection) base.CompList.GetByID(m_EscrowAccountCollection);
-			if (objEscrowAccountCollection != null && CompList != null && CompList.Count > 0)
+			if (objEscrowAccountCollection != null && paymentList != null && paymentList.Count > 0)
 			{
 				objEscrowAccountCollection.Clear ();
-				foreach (DictionaryEntry item in CompList)
+				foreach (DictionaryEntry item in paymentList)
 				{
 					if (base.CurrentUser.HasPurchasedServerLicense("CDR Billing") == true)
 					{
@@ -1687,17 +1687,17 @@ namespace Welririx.CDR.Planning
 		{
 			Result results = Result.Success;
 			bool result = false;
-			decimal TotalPaymentInCach = 0.0M;
+			decimal TotalEscrowPayments = 0.0M;
 			decimal RefundAmt = 0.0M;
 			
-			ComponentList CompList = (ComponentList) GetStateValue(m_AllPayments);
+			ComponentList paymentList = (ComponentList) GetStateValue(m_AllPayments);
 			IPlanningApplication objPlanningApplication = (IPlanningApplication) base.CompList.GetByID(m_APPLAN);
 			objPlanningApplication.Application.GetOverpaymentBalance(ref RefundAmt, CDRProductFamily.PLAN);
 			
-			if (CompList != null && CompList.Count > 0)
+			if (paymentList != null && paymentList.Count > 0)
 			{
 				
-				foreach (DictionaryEntry item in CompList)
+				foreach (DictionaryEntry item in paymentList)
 				{
 					IFeePayment objFeePayment = (IFeePayment) ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, this.CurrentUser);
 					if (objFeePayment != null)
@@ -1705,13 +1705,13 @@ namespace Welririx.CDR.Planning
 						objFeePayment = (IFeePayment)item.Value;
 						if (objFeePayment != null && objFeePayment.PaymentMethod == ApplicationPaymentMethod.PPaymentEscrow)
 						{
-							TotalPaymentInCach += objFeePayment.PaymentAmount;
+							TotalEscrowPayments += objFeePayment.PaymentAmount;
 						}
 					}
 				}
 			}
 			
-			if ((TotalPaymentInCach > 0) && (m_TotalSelectedFees + RefundAmt < TotalPaymentInCach))
+			if ((TotalEscrowPayments > 0) && (m_TotalSelectedFees + RefundAmt < TotalEscrowPayments))
 			{
 				result = true;
 			}
@@ -2309,10 +2309,10 @@ namespace Welririx.CDR.Planning
 
 			SetupPaymentGridData(dtFeePaymentGridData);
 
-			ComponentList CompList = (ComponentList) GetStateValue(m_AllPayments);
-			if (CompList != null)
+			ComponentList paymentList = (ComponentList) GetStateValue(m_AllPayments);
+			if (paymentList != null)
 			{
-				foreach (DictionaryEntry item in CompList)
+				foreach (DictionaryEntry item in paymentList)
 				{
 					IFeePayment objFeePayment = (IFeePayment) ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, this.CurrentUser);
 					if (objFeePayment != null)
@@ -2376,10 +2376,10 @@ namespace Welririx.CDR.Planning
 
 			SetupPaymentGridData(dtFeePaymentGridData);
 
-			ComponentList CompList = (ComponentList) GetStateValue(m_AllPayments);
-			if (CompList != null)
+			ComponentList paymentList = (ComponentList) GetStateValue(m_AllPayments);
+			if (paymentList != null)
 			{
-				foreach (DictionaryEntry item in CompList)
+				foreach (DictionaryEntry item in paymentList)
 				{
 					IPayment objPayment = (IPayment) ServerApplication.NewComponent("Welririx.Billing.Payment", null, this.CurrentUser);
 					if (objPayment != null)
@@ -2460,15 +2460,15 @@ namespace Welririx.CDR.Planning
 		
 		private void GetFeePayment(int nPaymentKey)
 		{
-			ComponentList CompList = (ComponentList) GetStateValue(m_AllPayments);
+			ComponentList paymentList = (ComponentList) GetStateValue(m_AllPayments);
 			
 			if (base.CurrentUser.HasPurchasedServerLicense("CDR Billing") == false)
 			{
 				IFeePayment objFeePaymentCtl = (IFeePayment) base.CompList.GetByID(m_FEEPAYMENT);
 
-				if (CompList != null && objFeePaymentCtl != null)
+				if (paymentList != null && objFeePaymentCtl != null)
 				{
-					foreach (DictionaryEntry item in CompList)
+					foreach (DictionaryEntry item in paymentList)
 					{
 						IFeePayment tempFeePayment = (IFeePayment) ServerApplication.NewComponent("Welririx.CDR.FeePayment", null, this.CurrentUser);
 						if (tempFeePayment != null)
@@ -2487,9 +2487,9 @@ namespace Welririx.CDR.Planning
 			{
 				IPayment objPaymentCtl = (IPayment) base.CompList.GetByID(m_FEEPAYMENT);
 
-				if (CompList != null && objPaymentCtl != null)
+				if (paymentList != null && objPaymentCtl != null)
 				{
-					foreach (DictionaryEntry item in CompList)
+					foreach (DictionaryEntry item in paymentList)
 					{
 						IPayment tempFeePayment = (IPayment) ServerApplication.NewComponent("Welririx.Billing.Payment", null, this.CurrentUser);
 						if (tempFeePayment != null)

@@ -78,9 +78,9 @@ namespace Welririx.CDR.Planning
 			{
 				#region load the passed in key into the Comp object
 				int Key = (int)objKey;
-				Planning.IPlanningApplication c = (Planning.IPlanningApplication)this.CompList.GetByID(m_Plan);
-				c.PlanningApplicationKey = Key;
-				r = c.LoadByKey();
+				Planning.IPlanningApplication plan = (Planning.IPlanningApplication)this.CompList.GetByID(m_Plan);
+				plan.PlanningApplicationKey = Key;
+				r = plan.LoadByKey();
 				#endregion
 				
 				if (r.IsSuccess)
@@ -111,9 +111,9 @@ namespace Welririx.CDR.Planning
 		{
 			Result r = Result.Success;
 			
-			Planning.IPlanningApplication c = (Planning.IPlanningApplication)this.CompList.GetByID(m_Plan);
+			Planning.IPlanningApplication plan = (Planning.IPlanningApplication)this.CompList.GetByID(m_Plan);
 			
-			if ( c != null )
+			if ( plan != null )
 			{
 				ArrayList SelectedFeesList = new ArrayList();
 				
@@ -123,7 +123,7 @@ namespace Welririx.CDR.Planning
 					
 					if ( r.IsSuccess && (r.Code != Result.NoDataFound.Code) )
 					{
-						r = c.RecalculateFees(SelectedFeesList);
+						r = plan.RecalculateFees(SelectedFeesList);
 					
 						if ( r.IsSuccess )
 						{
@@ -193,11 +193,11 @@ namespace Welririx.CDR.Planning
 			Result r = Result.Success;
 			DataSet FeeDS;
 
-			Planning.IPlanningApplication c = (Planning.IPlanningApplication)this.CompList.GetByID(m_Plan);
+			Planning.IPlanningApplication plan = (Planning.IPlanningApplication)this.CompList.GetByID(m_Plan);
 			
-			if ((c != null) && (c.Application.ApplicationKey > 1)) 
+			if ((plan != null) && (plan.Application.ApplicationKey > 1)) 
 			{
-				r = c.Application.GetUnpaidFees(out FeeDS, CDRProductFamily.PLAN, false, false);
+				r = plan.Application.GetUnpaidFees(out FeeDS, CDRProductFamily.PLAN, false, false);
 				if (r.IsSuccess)
 				{
 					r = LoadFeeData(FeeDS);

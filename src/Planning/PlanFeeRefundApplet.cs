@@ -230,10 +230,10 @@ namespace Welririx.CDR.Planning
 
 			try
 			{	
-				int iPlannningKey			= (int)objKey;
+				int iPlanningKey			= (int)objKey;
 
 				IPlanningApplication _plan	= (IPlanningApplication) CompList.GetByID(m_Plan);
-				_plan.PlanningApplicationKey	= iPlannningKey;
+				_plan.PlanningApplicationKey	= iPlanningKey;
 				rReturn						= _plan.LoadByKey();
 
 				if (rReturn.IsSuccess)
@@ -615,13 +615,13 @@ namespace Welririx.CDR.Planning
 					{
 						foreach(GridState.GridRow gridRow in grdFeeState.SelectedRows)
 						{
-							foreach(GridState.GridCell cells in gridRow.Cells)
+							foreach(GridState.GridCell cell in gridRow.Cells)
 							{							
-								if(cells.Column.ID != null)
+								if(cell.Column.ID != null)
 								{
-									if(cells.Column.Bind.CompareTo("Fee.ApplicationFeeKey")==0)
+									if(cell.Column.Bind.CompareTo("Fee.ApplicationFeeKey")==0)
 									{
-										int iAppFeeKey=int.Parse(cells.Value.ToString());
+										int iAppFeeKey=int.Parse(cell.Value.ToString());
 										if(iAppFeeKey>1)
 										{
 											IFee _fee				= (IFee)CompList.GetByID(m_Fee);

@@ -309,12 +309,12 @@ namespace Welririx.CDR.Planning
                             }
                         }
                     }
-                    Label lbC = (Label) FindControl("lbCustomer");
-                    if (lbC != null && sCustomer.Length > 0)
-                        lbC.Text = sCustomer + "\n";
-                    Label lbA = (Label) FindControl("lbAddr");
-                    if (lbA != null)
-                        lbA.Text = sAddr;
+                    Label lbCustomer = (Label) FindControl("lbCustomer");
+                    if (lbCustomer != null && sCustomer.Length > 0)
+                        lbCustomer.Text = sCustomer + "\n";
+                    Label lbAddr = (Label) FindControl("lbAddr");
+                    if (lbAddr != null)
+                        lbAddr.Text = sAddr;
                 }
             }
 
@@ -534,19 +534,19 @@ namespace Welririx.CDR.Planning
                             else
                             {
                                 // validate supervisor password
-                                IAccessUser admin = (IAccessUser) Welririx.Core.ServerApplication.NewComponent(AccessUser.SClassName(), null, CurrentUser);
-                                if (admin != null)
+                                IAccessUser accessUser = (IAccessUser) Welririx.Core.ServerApplication.NewComponent(AccessUser.SClassName(), null, CurrentUser);
+                                if (accessUser != null)
                                 {
                                     string sPass = "";
 
                                     sPass = (string) this.GetControlValue("ebPassword");
-                                    admin.UserName = supervisorApproval.Supervisor.UserName;
+                                    accessUser.UserName = supervisorApproval.Supervisor.UserName;
 
-                                    admin.Load();
+                                    accessUser.Load();
 
                                     bool bMatch = true;
 
-                                    res += admin.ComparePassword(sPass,ref bMatch);
+                                    res += accessUser.ComparePassword(sPass,ref bMatch);
 
                                     if (res.IsSuccess && !bMatch)
                                     {

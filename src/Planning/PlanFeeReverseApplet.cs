@@ -89,11 +89,11 @@ namespace Welririx.CDR.Planning
 				//New Fee Transaction component 
 				if (CompList.GetByID(m_FeeTransaction) == null)
 				{
-					IFeeTransaction TransAction = (IFeeTransaction)ServerApplication.NewComponent("Welririx.CDR.FeeTransaction", null, CurrentUser);
+					IFeeTransaction transaction = (IFeeTransaction)ServerApplication.NewComponent("Welririx.CDR.FeeTransaction", null, CurrentUser);
 
-					if (TransAction != null)
+					if (transaction != null)
 					{
-						CompList.Add(TransAction, m_FeeTransaction);
+						CompList.Add(transaction, m_FeeTransaction);
 					}
 				}
 

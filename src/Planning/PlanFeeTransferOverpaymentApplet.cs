@@ -70,11 +70,11 @@ namespace Welririx.CDR.Planning
 				//New Fee Transaction component 
 				if (CompList.GetByID(m_FeeTransaction) == null)
 				{
-					IFeeTransaction TransAction = (IFeeTransaction)ServerApplication.NewComponent("Welririx.CDR.FeeTransaction", null, CurrentUser);
+					IFeeTransaction transaction = (IFeeTransaction)ServerApplication.NewComponent("Welririx.CDR.FeeTransaction", null, CurrentUser);
 
-					if (TransAction != null)
+					if (transaction != null)
 					{
-						CompList.Add(TransAction, m_FeeTransaction);
+						CompList.Add(transaction, m_FeeTransaction);
 					}
 				}
 			}
@@ -112,11 +112,11 @@ namespace Welririx.CDR.Planning
 			if (result.IsSuccess)
 			{
 				IPlanningApplication Plan	 = (IPlanningApplication) CompList.GetByID(m_Plan);
-				IFeeTransaction reverseTrans = (IFeeTransaction) CompList.GetByID(m_FeeTransaction);
+				IFeeTransaction transferTrans = (IFeeTransaction) CompList.GetByID(m_FeeTransaction);
 
-				if ( (Plan != null) && (reverseTrans != null) )
+				if ( (Plan != null) && (transferTrans != null) )
 				{
-					reverseTrans.Amount = Plan.Application.TotalOverpayments;
+					transferTrans.Amount = Plan.Application.TotalOverpayments;
 				}
 			}
 			return result;
@@ -160,19 +160,19 @@ namespace Welririx.CDR.Planning
 			if (ValidatePageControls())
 			{
 				IPlanningApplication Plan    = (IPlanningApplication) CompList.GetByID(m_Plan);
-				IFeeTransaction reverseTrans = (IFeeTransaction) CompList.GetByID(m_FeeTransaction);
+				IFeeTransaction transferTrans = (IFeeTransaction) CompList.GetByID(m_FeeTransaction);
 				IPlanningApplication PlanTo  = (IPlanningApplication) CompList.GetByID(m_PlanTo);
 
-				if ( (Plan != null) && (reverseTrans != null) && (PlanTo != null) )
+				if ( (Plan != null) && (transferTrans != null) && (PlanTo != null) )
 				{
-					if(reverseTrans.Amount > Plan.Application.TotalOverpayments || 
-					   reverseTrans.Amount < 0.001m)
+					if(transferTrans.Amount > Plan.Application.TotalOverpayments || 
+					   transferTrans.Amount < 0.001m)
 					{
 						SetValidationMessage("ebTransferAmt", "Invalid transfer amount");
 					}
 					else
 					{
-						reverseTrans.Application = Plan.Application;
+						transferTrans.Application = Plan.Application;
 
 						if (PlanTo.ApplicationNumber.Length > 0)
 						{
@@ -181,7 +181,7 @@ namespace Welririx.CDR.Planning
 
 						if ( (result.IsSuccess) && (result.Code != Result.NoDataFound.Code))
 						{
-							result = Plan.TransferOverPayments(PlanTo, reverseTrans);
+							result = Plan.TransferOverPayments(PlanTo, transferTrans);
 						}
 						else if (result.Code == Result.NoDataFound.Code)
 						{
@@ -232,12 +232,12 @@ namespace Welririx.CDR.Planning
 				string Source = (string)VContext.Session[SessionPopupSource];
 				VContext.Session.Remove(SessionPopupSource);
 
-				GridState selectedRow = info[0] as GridState;	
-				if(selectedRow != null)
+				GridState gridState = info[0] as GridState;	
+				if(gridState != null)
 				{
-					if (selectedRow.SelectedRows.Count > 0)
+					if (gridState.SelectedRows.Count > 0)
 					{
-						foreach (GridState.GridRow row in selectedRow.SelectedRows) 
+						foreach (GridState.GridRow row in gridState.SelectedRows) 
 						{
 							foreach (GridState.GridCell cell in row.Cells)  
 							{
@@ -260,7 +260,7 @@ namespace Welririx.CDR.Planning
 							}
 						}
 					}
-					return SetControlValue(Source, Converter.CastToString(selectedRow.SelectedKey));
+					return SetControlValue(Source, Converter.CastToString(gridState.SelectedKey));
 				}
 			}
 			return Result.Success;

@@ -361,22 +361,22 @@ namespace Welririx.CDR.Planning
                     {
                         m_TotalSelectedFees = 0.0M;
                         SelectedFeesList.Clear();
-                        foreach (GridState.GridRow gRows in gsTempGridState.SelectedRows)
+                        foreach (GridState.GridRow gRow in gsTempGridState.SelectedRows)
                         {
                             IFee feeWaived = (IFee)ServerApplication.NewComponent(
                                 "Welririx.CDR.Fee", null, CurrentUser);
-                            foreach (GridState.GridCell gCells in gRows.Cells)
+                            foreach (GridState.GridCell gCell in gRow.Cells)
                             {
-                                if (feeWaived != null && gCells.Column.ID != null)
+                                if (feeWaived != null && gCell.Column.ID != null)
                                 {
-                                    if (gCells.Column.Bind.CompareTo("Fee.ApplicationFeeKey") == 0)
+                                    if (gCell.Column.Bind.CompareTo("Fee.ApplicationFeeKey") == 0)
                                     {
-                                        SelectedFeesList.Add(int.Parse(gCells.Value.ToString()));
+                                        SelectedFeesList.Add(int.Parse(gCell.Value.ToString()));
                                     }
-                                    else if (gCells.Column.Bind.CompareTo("Fee.TotalAmount") == 0)
+                                    else if (gCell.Column.Bind.CompareTo("Fee.TotalAmount") == 0)
                                     {
                                         decimal feeAmountDue = 0.0M;
-                                        feeAmountDue = decimal.Parse(gCells.Value.ToString());
+                                        feeAmountDue = decimal.Parse(gCell.Value.ToString());
                                         m_TotalSelectedFees = m_TotalSelectedFees + feeAmountDue;
                                     }
                                 }
