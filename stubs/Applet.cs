@@ -194,11 +194,6 @@ namespace Welririx.CDRCommonApplet
 		/// <summary>Refund details kept by CDR Billing, which this stand-in does not have.</summary>
 		protected void ShowRefundDetails(string refundKeys) => throw new NotSupportedException("CDR Billing is not part of the stand-in platform");
 	}
-}
-
-namespace CDRCommonApplet
-{
-	public abstract class CDRFeePayAppletBase : Welririx.CDRCommonApplet.CDRFeePayAppletBase { }
 
 	public static class ResultCodesApplet
 	{

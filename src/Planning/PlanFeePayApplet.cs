@@ -20,7 +20,7 @@ using Welririx.UI.Web.Controls;
 
 using Welririx.CDR.Planning;
 
-using CDRCommonApplet;
+using Welririx.CDRCommonApplet;
 
 namespace Welririx.CDR.Planning
 {
