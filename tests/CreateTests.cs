@@ -4,7 +4,7 @@ using Xunit;
 
 namespace PlanFee.Tests
 {
-	public class CreateTests : JobTest
+	public class CreateTests : HostTest
 	{
 		private void OpenWithFeeType(string code, string description)
 		{

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace PlanFee.Tests
 {
-	public class PageTests : JobTest
+	public class PageTests : HostTest
 	{
 		[Fact]
 		public void SupervisorPageSetsItsOwnTitleWhenInitialised()

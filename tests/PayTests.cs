@@ -4,7 +4,7 @@ using Xunit;
 
 namespace PlanFee.Tests
 {
-	public class PayTests : JobTest
+	public class PayTests : HostTest
 	{
 		private void AddPayment(string amount)
 		{

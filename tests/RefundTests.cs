@@ -2,7 +2,7 @@ using Xunit;
 
 namespace PlanFee.Tests
 {
-	public class RefundTests : JobTest
+	public class RefundTests : HostTest
 	{
 		private void OpenDetail(int row)
 		{
@@ -78,7 +78,7 @@ namespace PlanFee.Tests
 		}
 	}
 
-	public class RefundOverpaymentTests : JobTest
+	public class RefundOverpaymentTests : HostTest
 	{
 		private void Refund(string amount)
 		{

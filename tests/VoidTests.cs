@@ -2,7 +2,7 @@ using Xunit;
 
 namespace PlanFee.Tests
 {
-	public class VoidTests : JobTest
+	public class VoidTests : HostTest
 	{
 		[Fact]
 		public void VoidingTheTickedPaymentTakesWhatItPaidOffTheFee()

@@ -9,12 +9,12 @@ using Xunit;
 
 namespace PlanFee.Tests
 {
-	/// <summary>A job through the host on the example data (the store is one for the whole process).</summary>
-	public abstract class JobTest
+	/// <summary>An applet run through the host on the example data (the store is one for the whole process).</summary>
+	public abstract class HostTest
 	{
 		protected readonly AppletHost Host = new AppletHost(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data.xml"));
 
-		protected JobTest()
+		protected HostTest()
 		{
 			Host.SignIn("clerk");
 		}

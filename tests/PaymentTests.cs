@@ -2,7 +2,7 @@ using Xunit;
 
 namespace PlanFee.Tests
 {
-	public class ReverseTests : JobTest
+	public class ReverseTests : HostTest
 	{
 		[Fact]
 		public void ReversingAPaidPaymentJournalsItAndTheFeesOweItAgain()
@@ -33,7 +33,7 @@ namespace PlanFee.Tests
 		}
 	}
 
-	public class ConfirmTests : JobTest
+	public class ConfirmTests : HostTest
 	{
 		private void ConfirmFirstPayment(string amount)
 		{

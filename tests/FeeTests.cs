@@ -2,7 +2,7 @@ using Xunit;
 
 namespace PlanFee.Tests
 {
-	public class WaiveTests : JobTest
+	public class WaiveTests : HostTest
 	{
 		[Fact]
 		public void WaivingTheTickedFeesHidesThemWhereAsked()
@@ -43,7 +43,7 @@ namespace PlanFee.Tests
 		}
 	}
 
-	public class RecalculateTests : JobTest
+	public class RecalculateTests : HostTest
 	{
 		private void Recalculate(params int[] rows)
 		{
@@ -82,7 +82,7 @@ namespace PlanFee.Tests
 		}
 	}
 
-	public class ClearDepositsTests : JobTest
+	public class ClearDepositsTests : HostTest
 	{
 		[Fact]
 		public void ClearingADepositJournalsItsBalanceToTheBudgetNumber()
@@ -112,7 +112,7 @@ namespace PlanFee.Tests
 		}
 	}
 
-	public class TransferTests : JobTest
+	public class TransferTests : HostTest
 	{
 		private void Transfer(string amount, string to = null)
 		{
