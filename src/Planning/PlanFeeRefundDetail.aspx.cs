@@ -1,7 +1,5 @@
 using System;
-using
-
-Welririx.CDR;
+using Welririx.CDR;
 using Welririx.Core;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
