@@ -1779,7 +1779,7 @@ namespace Welririx.CDR.Planning
 			if (m_AllPaymentList != null && m_AllPaymentList.Count > 0)
 			{
 				int n_NumberOfEscrowAccounts = 0;
-				int n_EarseEscrowAccount = 0;
+				int n_ErasedEscrowAccounts = 0;
 
 				if (base.CurrentUser.HasPurchasedServerLicense("CDR Billing") == false)
 				{
@@ -1801,7 +1801,7 @@ namespace Welririx.CDR.Planning
 					// Second delete all the escrow payment previously saved.
 					if (n_NumberOfEscrowAccounts > 0)
 					{
-						while (n_EarseEscrowAccount < n_NumberOfEscrowAccounts)
+						while (n_ErasedEscrowAccounts < n_NumberOfEscrowAccounts)
 						{ 
 							foreach (DictionaryEntry item in m_AllPaymentList)
 							{
@@ -1813,7 +1813,7 @@ namespace Welririx.CDR.Planning
 									{
 										m_AllPaymentList.Remove(objFeePayment, objFeePayment.PaymentKey.ToString());
 										this.SaveStateValue(m_AllPayments, m_AllPaymentList);
-										n_EarseEscrowAccount +=1;
+										n_ErasedEscrowAccounts +=1;
 										break;
 									}
 								}
@@ -1842,7 +1842,7 @@ namespace Welririx.CDR.Planning
 					// Second delete all the escrow payment previously saved.
 					if (n_NumberOfEscrowAccounts > 0)
 					{
-						while (n_EarseEscrowAccount < n_NumberOfEscrowAccounts)
+						while (n_ErasedEscrowAccounts < n_NumberOfEscrowAccounts)
 						{ 
 							foreach (DictionaryEntry item in m_AllPaymentList)
 							{
@@ -1854,7 +1854,7 @@ namespace Welririx.CDR.Planning
 									{
 										m_AllPaymentList.Remove(objFeePayment, objFeePayment.PaymentKey.ToString());
 										this.SaveStateValue(m_AllPayments, m_AllPaymentList);
-										n_EarseEscrowAccount +=1;
+										n_ErasedEscrowAccounts +=1;
 										break;
 									}
 								}
@@ -2245,11 +2245,11 @@ namespace Welririx.CDR.Planning
 			return results;
 		}
 
-		private void LoadSourceBugetPaymentGrid()
+		private void LoadSourceBudgetPaymentGrid()
 		{
 			DataTable  dtFeePaymentGridData = new DataTable();
 
-			SetupSourceBugetPaymentGridData(dtFeePaymentGridData);
+			SetupSourceBudgetPaymentGridData(dtFeePaymentGridData);
 
 			if (m_SrcBgtNoHashTable != null && m_SrcBgtNoHashTable.Count > 0)
 			{
@@ -2283,7 +2283,7 @@ namespace Welririx.CDR.Planning
 			}
 		}
 
-		private void SetupSourceBugetPaymentGridData(DataTable TempTable)
+		private void SetupSourceBudgetPaymentGridData(DataTable TempTable)
 		{
 			// This function sets up the data for the the grid control and formats
 			// the data accordingly.
