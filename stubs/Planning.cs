@@ -258,7 +258,7 @@ namespace Welririx.CDR.Planning
 			return Reload();
 		}
 
-		/// <summary>Payments from source budget numbers; no job of the fee module reaches it.</summary>
+		/// <summary>Payments from source budget numbers; its only caller in the fee module is never called.</summary>
 		public Result ApplySourceBudgetPayments(IApplicant applicant, Hashtable budgetPayments, ComponentList fees) =>
 			throw new NotImplementedException("Source budget payments are not part of the stand-in platform");
 
