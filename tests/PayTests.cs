@@ -105,6 +105,8 @@ namespace PlanFee.Tests
 		{
 			Row("Application", "ApplicationKey", 2)["TotalOverpayments"] = 0m;
 			Host.Open("PlanFeePayApplet", 2);
+			Row("Fee", "ApplicationFeeKey", 2)["TotalPaidAmount"] = 150m;
+			Host.Select("gFeePayGrid", 1);
 			Host.Select("gFeePayGrid", 2);
 			Host.Click("btnPay");
 			Host.Answer("BtnOk");

@@ -1588,7 +1588,7 @@ namespace Welririx.CDR.Planning
 			{
 				if (CheckEscrowPaymentApproval() == false)
 				{
-					results = base.CloseModalView("OnFeeBillingPaymentPriorSave");
+					results = base.CloseModalView("OnFeePaymentSave");
 				}
 				else
 				{
@@ -2027,6 +2027,7 @@ namespace Welririx.CDR.Planning
 						m_AllSelectedFeesList.Clear();
 						m_AllSrcBudgetFeesList.Clear();
 						m_TotalSelectedFees = 0.0M;
+						this.SaveStateValue(m_DiscountCheck, false);
 						foreach (GridState.GridRow r in gsFeeGridState.SelectedRows)
 						{
 							IFee objFee = (IFee) ServerApplication.NewComponent("Welririx.CDR.Fee", null, this.CurrentUser);
@@ -2070,6 +2071,7 @@ namespace Welririx.CDR.Planning
 				m_AllSelectedFeesList.Clear();
 				m_AllSrcBudgetFeesList.Clear();
 				m_TotalSelectedFees = 0.0M;
+				this.SaveStateValue(m_DiscountCheck, false);
 				
 				if(gsFeeGridState.SelectedRows.Count > 0)
 				{
