@@ -74,6 +74,12 @@ namespace PlanFee.Tests
 			Host.Click("btnSave");
 			Assert.Equal(true, Row("Fee", "ApplicationFeeKey", 9)["IsHiddenInApplication"]);
 
+			OpenWithFeeType("APP", "Application Fee");
+			Host.Set("ddbWaive", "Waive");
+			Host.Set("ebFeeDescription", "");
+			Assert.False(Host.CurrentView.Controls["ddbWaive"].Enabled);
+			Assert.Equal("None", Host.CurrentView.Controls["ddbWaive"].Value);
+
 			Host.SignIn("viewer");
 			Host.Open("PlanFeeCreateApplet", 2);
 			Assert.DoesNotContain("WaiveHide", ((DropDownBox) Host.CurrentView.Controls["ddbWaive"]).Items.Select(i => i.Value));

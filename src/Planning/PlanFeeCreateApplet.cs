@@ -614,13 +614,13 @@ namespace Welririx.CDR.Planning
 				bool bDifFeeTypeSelected = (fee.FeeType != feeTypeKey);
 
 				fee.FeeType = feeTypeKey;
+				IPlanningApplication plan = CompList.GetById<IPlanningApplication>(m_Plan);
 
 				if (bDifFeeTypeSelected && fee.FeeType > 1)
 				{
 					// Load new fee to clear out previous amounts
 					fee.Value = 0;
 					fee.Quantity = 0;
-					IPlanningApplication plan = CompList.GetById<IPlanningApplication>(m_Plan);
 					if (plan != null)
 					{
 						result += plan.GetFeeTypeInfo(ref fee);
@@ -648,7 +648,10 @@ namespace Welririx.CDR.Planning
 						// call ToChildApplets to update the FeeAmount info in Grid
 						result += ToChildApplets();
 					}
+				}
 
+				if (bDifFeeTypeSelected)
+				{
 					string[] accessObjAppType = new string[] { "CDR", "Planning", "Application Types", plan.ApplicationType.ApplicationType, "Application", "View Application", "View Fees", "Waive Fees" };
 					string[] accessObjStatus = new string[] { "CDR", "Planning", "Status Codes", "Application", "View Application", "View Fees", "Waive Fees", "Status", plan.PlanApplicationStatus.Code };
 					bool accessRights = fee.IsWaivable && CurrentUser.HasAccess(accessObjAppType) && CurrentUser.HasAccess(accessObjStatus);
