@@ -76,6 +76,18 @@ namespace PlanFee.Tests
 			Assert.Equal(50m, Row("Fee", "ApplicationFeeKey", 7)["TotalPaidAmount"]);
 			Assert.Equal("super", Row("FeeTransaction", "ApplicationFeeKey", 7)["Supervisor"]);
 		}
+
+		[Fact]
+		public void AFeeThatCannotBeLoadedAnyMoreOpensNoDetail()
+		{
+			Host.Open("PlanFeeRefundApplet", 2);
+			Host.Select("gFeeRefundGrid", 2);
+			var fee = Row("Fee", "ApplicationFeeKey", 4);
+			fee.Table.Rows.Remove(fee);
+			Host.Click("btnNext");
+
+			Assert.Equal("PlanFeeRefundGrid.aspx", Host.CurrentView.Name);
+		}
 	}
 
 	public class RefundOverpaymentTests : HostTest

@@ -630,7 +630,7 @@ namespace Welririx.CDR.Planning
 												_fee.Clear();
 
 												_fee.ApplicationFeeKey	= iAppFeeKey;
-												_fee.LoadByKey();
+												rReturn				= _fee.LoadByKey();
 											}
 										}
 										else
